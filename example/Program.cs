@@ -33,11 +33,11 @@ foreach (ModelSkinController controller in controllers)
         {
             Console.WriteLine($"    renderer {info.renderer.name}: {info.defaultMaterial?.name}");
         }
-        foreach (var replacement in skin.skinDefParams.meshReplacements)
+        foreach (SkinDefParams.MeshReplacement replacement in skin.skinDefParams.meshReplacements)
         {
             Console.WriteLine($"    mesh {replacement.renderer.name}: {replacement.mesh?.name}");
         }
-        foreach (var activation in skin.skinDefParams.gameObjectActivations.Where(a => !a.shouldActivate))
+        foreach (SkinDefParams.GameObjectActivation activation in skin.skinDefParams.gameObjectActivations.Where(a => !a.shouldActivate))
         {
             Console.WriteLine($"    hidden {activation.gameObject.name}");
         }
