@@ -15,7 +15,8 @@ namespace MonoMod.RuntimeDetour.HookGen
     public static class HookEndpointManager
     {
 #if NET
-        private static readonly Dictionary<MethodBase, List<Delegate>> hooks = new Dictionary<MethodBase, List<Delegate>>();
+        // Each hooked method's outermost call: the latest hook, which wraps the earlier ones and the original.
+        private static readonly Dictionary<MethodBase, Action<object, object[]>> calls = new Dictionary<MethodBase, Action<object, object[]>>();
 
         // Set while the original body is being called, so that its prefix lets it run.
         [ThreadStatic]
@@ -23,12 +24,16 @@ namespace MonoMod.RuntimeDetour.HookGen
 
         public static void Add(MethodBase method, Delegate hookDelegate)
         {
-            if (!hooks.TryGetValue(method, out List<Delegate> methodHooks))
+            if (!calls.TryGetValue(method, out Action<object, object[]> inner))
             {
-                hooks[method] = methodHooks = new List<Delegate>();
+                inner = (self, args) =>
+                {
+                    callingOriginal = method;
+                    method.Invoke(self, args);
+                };
                 new Harmony("MonoMod.RuntimeDetour.HookGen").Patch(method, new HarmonyMethod(typeof(HookEndpointManager).GetMethod(nameof(Prefix), BindingFlags.NonPublic | BindingFlags.Static)));
             }
-            methodHooks.Add(hookDelegate);
+            calls[method] = Wrap(hookDelegate, inner);
         }
 
         private static bool Prefix(MethodBase __originalMethod, object __instance, object[] __args)
@@ -38,16 +43,7 @@ namespace MonoMod.RuntimeDetour.HookGen
                 callingOriginal = null;
                 return true;
             }
-            Action<object, object[]> call = (self, args) =>
-            {
-                callingOriginal = __originalMethod;
-                __originalMethod.Invoke(self, args);
-            };
-            foreach (Delegate hook in hooks[__originalMethod])
-            {
-                call = Wrap(hook, call);
-            }
-            call(__instance, __args);
+            calls[__originalMethod](__instance, __args);
             return false;
         }
 
